@@ -387,6 +387,16 @@ namespace NCalc.Helpers
         }
 
         /// <summary>
+        /// Boxes the result of a checked case. Every check happens before the call: the checked
+        /// context, decimal arithmetic and the runtime raise overflow, and float and double keep
+        /// infinity and NaN, so nothing here throws.
+        /// </summary>
+        private static object CheckOverflow<T>(T value) where T : struct
+        {
+            return value;
+        }
+
+        /// <summary>
         /// The parameters are nullable because either operand can be null when neither matched a
         /// case. A null value and its type name both render as blank in the message.
         /// </summary>
